@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UIAchievement : UIScrollView
+{
+    public UIAchievementItem[] Item;
+}
