@@ -11,12 +11,14 @@ namespace UnityEngine
     {
         static Dictionary<string, string> values = new Dictionary<string, string>();
 
-        /// <summary>Reads a key=value file; lines starting with # are comments.</summary>
-        public static void Load(string path) =>
-            values = File.ReadAllLines(path).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#") && l.Contains('='))
-                .ToDictionary(l => l.Substring(0, l.IndexOf('=')).Trim(), l => l.Substring(l.IndexOf('=') + 1).Trim());
+        /// <summary>Reads a key=value file; lines starting with # are comments, and a later key wins.</summary>
+        public static void Load(string path)
+        {
+            values = new Dictionary<string, string>();
+            foreach (var line in File.ReadAllLines(path).Select(l => l.Trim()).Where(l => !l.StartsWith("#") && l.Contains('=')))
+                values[line.Substring(0, line.IndexOf('=')).Trim()] = line.Substring(line.IndexOf('=') + 1).Trim();
+        }
 
-        public static void Set(string key, string value) => values[key] = value;
         public static string Get(string key, string fallback = "") => values.TryGetValue(key, out var v) ? v : fallback;
         public static float GetFloat(string key, float fallback) => float.Parse(Get(key, fallback.ToString(System.Globalization.CultureInfo.InvariantCulture)), System.Globalization.CultureInfo.InvariantCulture);
         public static bool GetBool(string key) => Get(key, "false") == "true";

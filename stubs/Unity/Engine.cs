@@ -177,25 +177,27 @@ namespace UnityEngine
         static void DestroyNow(Object obj)
         {
             if (!obj) return;
+            if (obj is GameObject go && go.activeInHierarchy) ActivationChanged(go, false);
+            if (obj is Behaviour b && b.awoken && b.enabled && b.gameObject.activeInHierarchy) Send(b, "OnDisable");
+            Vanish(obj);
+        }
+
+        // Marks the object gone first, so that it is no longer found, then sends OnDestroy.
+        static void Vanish(Object obj)
+        {
+            obj.destroyed = true;
             if (obj is GameObject go)
             {
-                foreach (var child in go.transform.children.ToList()) DestroyNow(child.gameObject);
-                foreach (var c in go.components.ToList()) DestroyNow(c);
                 go.transform.parent?.children.Remove(go.transform);
                 Objects.Remove(go);
-                go.destroyed = true;
+                foreach (var child in go.transform.children.ToList()) Vanish(child.gameObject);
+                foreach (var c in go.components) Vanish(c);
             }
-            else if (obj is Component c)
+            else if (obj is Behaviour b && b.awoken)
             {
-                if (c is Behaviour b && b.awoken)
-                {
-                    if (b.enabled && b.gameObject.activeInHierarchy) Send(b, "OnDisable");
-                    if (b is MonoBehaviour m) StopCoroutines(m);
-                    Send(b, "OnDestroy");
-                }
-                c.destroyed = true;
+                if (b is MonoBehaviour m) StopCoroutines(m);
+                Send(b, "OnDestroy");
             }
-            else obj.destroyed = true;
         }
 
         /// <summary>
