@@ -60,7 +60,10 @@ namespace UnityEngine
 
         public static void PressKey(KeyCode key) => keysDown.Add(key);
 
-        /// <summary>Runs one frame: Start for new behaviours, Update, coroutines, then destroys.</summary>
+        /// <summary>
+        /// Runs one frame: Start for new behaviours, Update, coroutines, then destroys. A coroutine
+        /// ends with its behaviour's object, as in the engine.
+        /// </summary>
         public static void Frame(float deltaTime)
         {
             Time.deltaTime = Time.unscaledDeltaTime = deltaTime;
@@ -108,7 +111,7 @@ namespace UnityEngine
             foreach (var c in go.components.ToList())
             {
                 if (nowActive) Awaken(c);
-                else if (c is Behaviour b && b.awoken && b.enabled) { Send(b, "OnDisable"); if (b is MonoBehaviour m) StopCoroutines(m); }
+                else if (c is Behaviour b && b.awoken && b.enabled) Send(b, "OnDisable");
             }
             foreach (var child in go.transform.children.ToList())
                 if (child.gameObject.activeSelf) ActivationChanged(child.gameObject, nowActive);
@@ -193,11 +196,7 @@ namespace UnityEngine
                 foreach (var child in go.transform.children.ToList()) Vanish(child.gameObject);
                 foreach (var c in go.components) Vanish(c);
             }
-            else if (obj is Behaviour b && b.awoken)
-            {
-                if (b is MonoBehaviour m) StopCoroutines(m);
-                Send(b, "OnDestroy");
-            }
+            else if (obj is Behaviour b && b.awoken) Send(b, "OnDestroy");
         }
 
         /// <summary>
