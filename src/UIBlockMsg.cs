@@ -2,7 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// A message shown over the blocker while something runs.
+/// A message shown over the blocker while something runs. Its depth and delay are for the
+/// engine's layout; the message shows at once.
 /// </summary>
 public class UIBlockMsg : MonoBehaviour
 {

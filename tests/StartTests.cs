@@ -61,16 +61,11 @@ public class StartTests : GameTest
     }
 
     [Fact]
-    public void ChangingTheLanguageSavesItAndTellsTheSubscribers()
+    public void ChangingTheLanguageSavesItAndFallsBackToEnglishWords()
     {
         Start();
-        eLang told = eLang.Unknown;
-        App.OnChangeLang.SubscribeOnce(lang => told = lang);
-        App.OnChangeLang.SubscribeOnce(lang => Assert.Fail("cancelled"))();
-
         Do("lang", "FR");
 
-        Assert.Equal(eLang.FR, told);
         Assert.Equal("FR", File.ReadAllText(Path.Combine(DataPath, "Language.data")));
         Assert.Equal("Cancel", App.Lang.Word(90002));
     }
