@@ -14,7 +14,7 @@ public class ObjectPool<T>
     public ObjectPool(int initialCount, int growCount, Func<T> create)
     {
         this.create = create;
-        this.growCount = Math.Max(1, growCount);
+        this.growCount = growCount;
         Grow(initialCount);
     }
 
