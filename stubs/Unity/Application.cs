@@ -20,7 +20,8 @@ namespace UnityEngine
         }
 
         public static string Get(string key, string fallback = "") => values.TryGetValue(key, out var v) ? v : fallback;
-        public static float GetFloat(string key, float fallback) => float.Parse(Get(key, fallback.ToString(System.Globalization.CultureInfo.InvariantCulture)), System.Globalization.CultureInfo.InvariantCulture);
+        public static float GetFloat(string key, float fallback) =>
+            values.TryGetValue(key, out var v) ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : fallback;
         public static bool GetBool(string key) => Get(key, "false") == "true";
     }
 
