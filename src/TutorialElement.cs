@@ -106,7 +106,7 @@ public class TutorialElement : MonoBehaviour
             {
                 Target.onClick.AddListener(() =>
                 {
-                    if (_targetAction())
+                    if (_targetAction() && Origin != null)
                     {
                         Origin.onClick.Invoke();
                     }

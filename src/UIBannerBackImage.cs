@@ -52,7 +52,7 @@ public class UIBannerBackImage : MonoBehaviour
         Func<Color, Color, bool> isSameColor = (Color c1, Color c2) =>
         {
             var diff = c1 - c2;
-            if(diff.r <= 0.01f && diff.g <= 0.01f && diff.b <= 0.01f)
+            if(Math.Abs(diff.r) <= 0.01f && Math.Abs(diff.g) <= 0.01f && Math.Abs(diff.b) <= 0.01f)
             {
                 return true;
             }

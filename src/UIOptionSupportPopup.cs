@@ -108,9 +108,9 @@ public class UIOptionSupportPopup
         {
             App.ForceInsertCandy(rewardNum);
             App.UserProperty.SaveAllData(false);
+            App.BlockerNoIndicator.SetActive(false);
             // 사탕 지급 했다는 팝업이 떠야 한다.
             App.ShowPopupWindow(GetCandyPaybackPopup(rewardNum));
-            App.BlockerNoIndicator.SetActive(false);
         };
 
         rewardWindow.WidthSize = 155;

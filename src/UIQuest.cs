@@ -448,6 +448,7 @@ public class UIQuest : MonoBehaviour
                 return;
             }
 
+            App.BackKeyExecute.Pop();
             gameObject.SetActive(false);
             questButton.SetActive(false);
 

@@ -72,6 +72,8 @@ public class UISplash : MonoBehaviour {
         .Delay(TimeSpan.FromSeconds(delayFade * spText.Length))
         .Subscribe(_ =>
         {
+            // A splash destroyed meanwhile has already given up its count in OnDestroy.
+            if (this == null) return;
             content.gameObject.SetActive(false);
             PushSplash(content);
         });
@@ -92,5 +94,10 @@ public class UISplash : MonoBehaviour {
         // Restart stacking at the base once nothing is shown.
         if (activeList.Count == 0)
             showIndex = 0;
+    }
+
+    void OnDestroy()
+    {
+        activeCount -= activeList.Count;
     }
 }

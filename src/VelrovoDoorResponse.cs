@@ -12,6 +12,8 @@ public class VelrovoDoorResponse : MonoBehaviour
 
     const int velrovoGameID = 1279; 
 
+    WWW www;
+
     private void Awake()
     {
         App = App.Instance;
@@ -28,7 +30,7 @@ public class VelrovoDoorResponse : MonoBehaviour
         form.AddField("idx", fourByteID);
         form.AddField("gameid", velrovoGameID);
 
-        WWW www = new WWW("http://rewards.example:33364/GameData/GameReward.aspx", form);
+        www = new WWW("http://rewards.example:33364/GameData/GameReward.aspx", form);
 
         StartCoroutine(WaitForRequest(www));
     }
@@ -37,10 +39,9 @@ public class VelrovoDoorResponse : MonoBehaviour
     {
         yield return www;
 
-        if (www.error == null)
+        int rewardGem;
+        if (www.error == null && int.TryParse(www.text, out rewardGem))
         {
-            var rewardGem = int.Parse(www.text);
-
             if (rewardGem <= 0)
             {
                 OnResponseNotYet();
@@ -60,5 +61,11 @@ public class VelrovoDoorResponse : MonoBehaviour
 
         App.Blocker.SetActive(false);
         Destroy(gameObject);
+    }
+
+    void OnDestroy()
+    {
+        if (www != null)
+            www.Dispose();
     }
 }

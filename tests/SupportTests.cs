@@ -67,6 +67,28 @@ public class SupportTests : GameTest
     }
 
     [Fact]
+    public void AnAnswerThatIsNoNumberGetsTheNoRewardPopup()
+    {
+        int port = FreePort();
+        using (var server = new HttpListener())
+        {
+            server.Prefixes.Add($"http://127.0.0.1:{port}/");
+            server.Start();
+            server.BeginGetContext(request =>
+            {
+                using (var response = server.EndGetContext(request).Response)
+                    response.OutputStream.Write(System.Text.Encoding.UTF8.GetBytes("<html>Server Error</html>"));
+            }, null);
+            Start("host.rewards.example:33364=127.0.0.1:" + port);
+            AskForReward();
+
+            Assert.Equal("No Reward", TextAt(Popup + "/Title"));
+            Assert.False(Shown("App/Blocker"));
+            Assert.False(Shown("Wait For Velrovo Door Response"));
+        }
+    }
+
+    [Fact]
     public void OfflineShowsAToastAndAsksNothing()
     {
         Start("network=NotReachable", "host.rewards.example:33364=127.0.0.1:" + FreePort());

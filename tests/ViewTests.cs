@@ -31,6 +31,21 @@ public class ViewTests : GameTest
     }
 
     [Fact]
+    public void ToastsOfADestroyedSplashNoLongerCount()
+    {
+        Start();
+        var splash = App.UISplash;
+        Do("toast", new string('a', 50));
+        Assert.True(splash.IsActive);
+
+        Object.Destroy(splash.gameObject);
+        Frames(1);
+        Assert.False(splash.IsActive);
+        Do("wait", "1.2");
+        Assert.False(splash.IsActive);
+    }
+
+    [Fact]
     public void KoreanToastsWaitLongerPerCharacter()
     {
         Start("systemLanguage=Korean", "locale=ko_KR");
@@ -53,7 +68,7 @@ public class ViewTests : GameTest
         Frames(20);
         Assert.True(backdrop.gameObject.activeSelf);
         Assert.True(backdrop.BackImage.color.a < 1f);
-        Frames(100);
+        Frames(300);
         Assert.False(backdrop.gameObject.activeSelf);
         Assert.Equal(new Color(1, 1, 1), backdrop.BackColor.color);
 
