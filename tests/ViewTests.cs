@@ -41,8 +41,12 @@ public class ViewTests : GameTest
         Object.Destroy(splash.gameObject);
         Frames(1);
         Assert.False(splash.IsActive);
+
+        // Once the old toast's delay has run, the next scene's splash counts from nothing.
         Do("wait", "1.2");
-        Assert.False(splash.IsActive);
+        Start();
+        Do("toast", "ccc");
+        Assert.True(App.UISplash.IsActive);
     }
 
     [Fact]
