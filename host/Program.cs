@@ -61,7 +61,7 @@ public static class Program
                 var cloud = new UIOptionCloudPopup();
                 if (cloud.CheckSameGameID()) app.ShowPopupWindow(command == "backup" ? cloud.GetPopupFirstCloudUpload() : cloud.GetPopupFirstCloudDownload());
                 break;
-            case "support": app.ShowPopupWindow(new UIOptionSupportPopup().GetPopupSupprt()); break;
+            case "support": app.ShowPopupWindow(new UIOptionSupportPopup().GetPopupSupport()); break;
             case "lang": app.Lang.Current = Enum.Parse<eLang>(arg); break;
             case "toast": app.UISplash.ShowSplash(arg); break;
             case "banner": AdNetwork.ServeBanner(); break;

@@ -13,7 +13,7 @@ public class UIOptionSupportPopup
         App = App.Instance;
     }
 
-    public UIWindowInfo GetPopupSupprt()
+    public UIWindowInfo GetPopupSupport()
     {
         App.BlockerNoIndicator.SetActive(true);
         UIWindowInfo supportWindow = new UIWindowInfo()
@@ -79,7 +79,7 @@ public class UIOptionSupportPopup
         {
             App.ShowPopupWindow(GetNoResponsePopup());
         };
-        obj.OnReponseError = () =>
+        obj.OnResponseError = () =>
         {
             App.ShowPopupWindow(GetNoResponsePopup());
         };

@@ -8,7 +8,7 @@ public class VelrovoDoorResponse : MonoBehaviour
 
     public Action OnResponseNotYet = () => { };
     public Action<int> OnResponseReward = (int rewardNum) => { };
-    public Action OnReponseError = () => { };
+    public Action OnResponseError = () => { };
 
     const int velrovoGameID = 1279; 
 
@@ -23,11 +23,11 @@ public class VelrovoDoorResponse : MonoBehaviour
     {
         // get data
         var deviceID = PhoneInfo.UID;
-        var fourByteID = deviceID.Substring(deviceID.Length - 12, 12);
-        fourByteID = fourByteID.ToUpper();
+        var shortDeviceID = deviceID.Substring(deviceID.Length - 12, 12);
+        shortDeviceID = shortDeviceID.ToUpper();
 
         WWWForm form = new WWWForm();
-        form.AddField("idx", fourByteID);
+        form.AddField("idx", shortDeviceID);
         form.AddField("gameid", velrovoGameID);
 
         www = new WWW("http://rewards.example:33364/GameData/GameReward.aspx", form);
@@ -48,13 +48,12 @@ public class VelrovoDoorResponse : MonoBehaviour
             }
             else
             {
-                var reward = int.Parse(www.text);
-                OnResponseReward(reward);
+                OnResponseReward(rewardGem);
             }
         }
         else
         {
-            OnReponseError();
+            OnResponseError();
         }
 
         www.Dispose();
