@@ -87,40 +87,40 @@ public class UIOptionCloudPopup
     public UIWindowInfo GetPopupFirstCloudUpload()
     {
         App.BlockerNoIndicator.SetActive(true);
-        UIWindowInfo errorWindow = new UIWindowInfo()
+        UIWindowInfo confirmWindow = new UIWindowInfo()
         {
             Title = App.Lang.Word(90090000),
             Content = App.Lang.Word(90090001)
 
         };
-        errorWindow.UseMargin = false;
+        confirmWindow.UseMargin = false;
 
-        errorWindow.MBActive = false;
+        confirmWindow.MBActive = false;
 
-        errorWindow.LBActive = true;
-        errorWindow.LBttnText = App.Lang.Word(90002);
-        errorWindow.LBttnAction = () =>
+        confirmWindow.LBActive = true;
+        confirmWindow.LBttnText = App.Lang.Word(90002);
+        confirmWindow.LBttnAction = () =>
         {
             App.BlockerNoIndicator.SetActive(false);
         };
 
-        errorWindow.RBActive = true;
-        errorWindow.RBttnText = App.Lang.Word(90090002);
-        errorWindow.RBttnAction = () =>
+        confirmWindow.RBActive = true;
+        confirmWindow.RBttnText = App.Lang.Word(90090002);
+        confirmWindow.RBttnAction = () =>
         {
             App.BlockerNoIndicator.SetActive(false);
             App.ShowPopupWindow(GetPopupSecondCloudUpload());
         };
 
-        errorWindow.WidthSize = 155;
-        errorWindow.HeightSize = 120;
+        confirmWindow.WidthSize = 155;
+        confirmWindow.HeightSize = 120;
 
-        errorWindow.BackAction = () =>
+        confirmWindow.BackAction = () =>
         {
-            errorWindow.LBttnAction();
+            confirmWindow.LBttnAction();
         };
 
-        return errorWindow;
+        return confirmWindow;
     }
     /// <summary>
     /// Second upload confirmation. Confirming starts the actual upload.
@@ -128,40 +128,40 @@ public class UIOptionCloudPopup
     UIWindowInfo GetPopupSecondCloudUpload()
     {
         App.BlockerNoIndicator.SetActive(true);
-        UIWindowInfo errorWindow = new UIWindowInfo()
+        UIWindowInfo confirmWindow = new UIWindowInfo()
         {
             Title = App.Lang.Word(90090030),
             Content = App.Lang.Word(90090031)
 
         };
-        errorWindow.UseMargin = false;
+        confirmWindow.UseMargin = false;
 
-        errorWindow.MBActive = false;
+        confirmWindow.MBActive = false;
 
-        errorWindow.LBActive = true;
-        errorWindow.LBttnText = App.Lang.Word(90002);
-        errorWindow.LBttnAction = () =>
+        confirmWindow.LBActive = true;
+        confirmWindow.LBttnText = App.Lang.Word(90002);
+        confirmWindow.LBttnAction = () =>
         {
             App.BlockerNoIndicator.SetActive(false);
         };
 
-        errorWindow.RBActive = true;
-        errorWindow.RBttnText = App.Lang.Word(90090032);
-        errorWindow.RBttnAction = () =>
+        confirmWindow.RBActive = true;
+        confirmWindow.RBttnText = App.Lang.Word(90090032);
+        confirmWindow.RBttnAction = () =>
         {
             App.BlockerNoIndicator.SetActive(false);
             uploadToCloudUserProperty();
         };
 
-        errorWindow.WidthSize = 155;
-        errorWindow.HeightSize = 120;
+        confirmWindow.WidthSize = 155;
+        confirmWindow.HeightSize = 120;
 
-        errorWindow.BackAction = () =>
+        confirmWindow.BackAction = () =>
         {
-            errorWindow.LBttnAction();
+            confirmWindow.LBttnAction();
         };
 
-        return errorWindow;
+        return confirmWindow;
     }
 
 
@@ -171,81 +171,81 @@ public class UIOptionCloudPopup
     public UIWindowInfo GetPopupFirstCloudDownload()
     {
         App.BlockerNoIndicator.SetActive(true);
-        UIWindowInfo errorWindow = new UIWindowInfo()
+        UIWindowInfo confirmWindow = new UIWindowInfo()
         {
             Title = App.Lang.Word(90091000),
             Content = App.Lang.Word(90091001)
 
         };
-        errorWindow.UseMargin = false;
+        confirmWindow.UseMargin = false;
 
-        errorWindow.MBActive = false;
+        confirmWindow.MBActive = false;
 
-        errorWindow.LBActive = true;
-        errorWindow.LBttnText = App.Lang.Word(90002);
-        errorWindow.LBttnAction = () =>
+        confirmWindow.LBActive = true;
+        confirmWindow.LBttnText = App.Lang.Word(90002);
+        confirmWindow.LBttnAction = () =>
         {
             App.BlockerNoIndicator.SetActive(false);
         };
 
-        errorWindow.RBActive = true;
-        errorWindow.RBttnText = App.Lang.Word(90090002);
-        errorWindow.RBttnAction = () =>
+        confirmWindow.RBActive = true;
+        confirmWindow.RBttnText = App.Lang.Word(90090002);
+        confirmWindow.RBttnAction = () =>
         {
             App.BlockerNoIndicator.SetActive(false);
             App.ShowPopupWindow(GetPopupSecondCloudDownload());
 
         };
 
-        errorWindow.WidthSize = 155;
-        errorWindow.HeightSize = 120;
+        confirmWindow.WidthSize = 155;
+        confirmWindow.HeightSize = 120;
 
-        errorWindow.BackAction = () =>
+        confirmWindow.BackAction = () =>
         {
-            errorWindow.LBttnAction();
+            confirmWindow.LBttnAction();
         };
 
-        return errorWindow;
+        return confirmWindow;
     }
 
 
     UIWindowInfo GetPopupSecondCloudDownload()
     {
         App.BlockerNoIndicator.SetActive(true);
-        UIWindowInfo errorWindow = new UIWindowInfo()
+        UIWindowInfo confirmWindow = new UIWindowInfo()
         {
             Title = App.Lang.Word(90091002),
             Content = App.Lang.Word(90091003)
 
         };
-        errorWindow.UseMargin = false;
+        confirmWindow.UseMargin = false;
 
-        errorWindow.MBActive = false;
+        confirmWindow.MBActive = false;
 
-        errorWindow.LBActive = true;
-        errorWindow.LBttnText = App.Lang.Word(90002);
-        errorWindow.LBttnAction = () =>
+        confirmWindow.LBActive = true;
+        confirmWindow.LBttnText = App.Lang.Word(90002);
+        confirmWindow.LBttnAction = () =>
         {
             App.BlockerNoIndicator.SetActive(false);
         };
 
-        errorWindow.RBActive = true;
-        errorWindow.RBttnText = App.Lang.Word(90091004);
-        errorWindow.RBttnAction = () =>
+        confirmWindow.RBActive = true;
+        confirmWindow.RBttnText = App.Lang.Word(90091004);
+        confirmWindow.RBttnAction = () =>
         {
             App.BlockerNoIndicator.SetActive(false);
             App.ShowPopupWindow(GetPopupThirdCloudDownload());
         };
 
-        errorWindow.WidthSize = 155;
-        errorWindow.HeightSize = 120;
+        confirmWindow.WidthSize = 155;
+        confirmWindow.HeightSize = 120;
 
-        errorWindow.BackAction = () =>
+        confirmWindow.BackAction = () =>
         {
-            errorWindow.LBttnAction();
+            confirmWindow.LBttnAction();
         };
 
-        return errorWindow;
+        return confirmWindow;
     }
 
     /// <summary>
@@ -254,40 +254,40 @@ public class UIOptionCloudPopup
     UIWindowInfo GetPopupThirdCloudDownload()
     {
         App.BlockerNoIndicator.SetActive(true);
-        UIWindowInfo errorWindow = new UIWindowInfo()
+        UIWindowInfo confirmWindow = new UIWindowInfo()
         {
             Title = App.Lang.Word(90091005),
             Content = App.Lang.Word(90091006)
 
         };
-        errorWindow.UseMargin = false;
+        confirmWindow.UseMargin = false;
 
-        errorWindow.MBActive = false;
+        confirmWindow.MBActive = false;
 
-        errorWindow.LBActive = true;
-        errorWindow.LBttnText = App.Lang.Word(90002);
-        errorWindow.LBttnAction = () =>
+        confirmWindow.LBActive = true;
+        confirmWindow.LBttnText = App.Lang.Word(90002);
+        confirmWindow.LBttnAction = () =>
         {
             App.BlockerNoIndicator.SetActive(false);
         };
 
-        errorWindow.RBActive = true;
-        errorWindow.RBttnText = App.Lang.Word(90091007);
-        errorWindow.RBttnAction = () =>
+        confirmWindow.RBActive = true;
+        confirmWindow.RBttnText = App.Lang.Word(90091007);
+        confirmWindow.RBttnAction = () =>
         {
             App.BlockerNoIndicator.SetActive(false);
             downloadToCloudUserProperty();
         };
 
-        errorWindow.WidthSize = 155;
-        errorWindow.HeightSize = 120;
+        confirmWindow.WidthSize = 155;
+        confirmWindow.HeightSize = 120;
 
-        errorWindow.BackAction = () =>
+        confirmWindow.BackAction = () =>
         {
-            errorWindow.LBttnAction();
+            confirmWindow.LBttnAction();
         };
 
-        return errorWindow;
+        return confirmWindow;
     }
 
     /// <summary>
@@ -365,14 +365,14 @@ public class UIOptionCloudPopup
 
         App.CloudSaveMgr.SynchroniseManually();
 
-        float elaped = 0f;
+        float elapsed = 0f;
         // A temporary object drives a per-frame check and destroys itself once the finish
         // condition is met.
         GameObject waitObj = new GameObject("Fake Wait UI");
         waitObj.UpdateAsObservable().Subscribe(_ =>
         {
-            elaped += Time.deltaTime;
-            if (elaped >= 0.5f && isFinished)
+            elapsed += Time.deltaTime;
+            if (elapsed >= 0.5f && isFinished)
             {
                 
                 App.Blocker.SetActive(false);
@@ -397,7 +397,7 @@ public class UIOptionCloudPopup
 
         FullStringFromCloud = App.CloudSaveMgr.GetString();
 
-        string[] str1 =
+        string[] messages =
         {
            App.Lang.Word(90091008),
            App.Lang.Word(90091009),
@@ -409,10 +409,10 @@ public class UIOptionCloudPopup
         // pass takes about 1+1+0.4+1+1 = 4.4 seconds after the first message.
         int[] strIndex = { 0, 1, 2, 0, 1 };
 
-        float elaped = 0f;
+        float elapsed = 0f;
         int i = 0;
         float waitTime = 1f;
-        App.BlockMsg.ShowMsg(str1[strIndex[i]], 8, 0f);
+        App.BlockMsg.ShowMsg(messages[strIndex[i]], 8, 0f);
 
 
 
@@ -420,7 +420,7 @@ public class UIOptionCloudPopup
         waitObj.UpdateAsObservable().Subscribe(_ =>
         {
             if (FullStringFromCloud == initString) return;
-            elaped += Time.deltaTime;
+            elapsed += Time.deltaTime;
             // A null, empty or "Empty" result counts as no backup. The user is told, and the
             // blocker is cleared when they press the button.
             if (string.IsNullOrEmpty(FullStringFromCloud) || FullStringFromCloud == "Empty")
@@ -435,10 +435,10 @@ public class UIOptionCloudPopup
                 return;
             }
             // 시간이 다 지나면 문구를 바꿔 준다.
-            if (elaped > waitTime)
+            if (elapsed > waitTime)
             {
                 // 또한 시간이 다 지나면 elapsetime을 초기화해준다
-                elaped = 0;
+                elapsed = 0;
                 i++;
                 if (i == strIndex.Length)
                 {
@@ -457,7 +457,7 @@ public class UIOptionCloudPopup
                 // Message 2 stays up for 0.4 seconds and the others for 1 second. The second
                 // argument to ShowMsg falls as the index rises, from 8 down to 6.
                 waitTime = strIndex[i] == 2 ? 0.4f : 1f;    // 여기가 그나마 그럴싸 하게 해주는 부분
-                App.BlockMsg.ShowMsg(str1[strIndex[i]], 8 - strIndex[i], 0f);
+                App.BlockMsg.ShowMsg(messages[strIndex[i]], 8 - strIndex[i], 0f);
             }
         }
         );
