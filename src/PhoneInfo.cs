@@ -34,8 +34,6 @@ public static class PhoneInfo
 
     private static string uid;
 
-    static Dictionary<string, int> rs;
-
     private static eLang language = eLang.Unknown;
 
     public static bool IsKRAgreementAccepted
@@ -374,15 +372,9 @@ public static class PhoneInfo
         screenInfoDic.Add(ScreenInfoT.PhySize, (screenInfoDic[ScreenInfoT.Height] / screenInfoDic[ScreenInfoT.DensityDPI]));
     }
 
-    /// <summary>
-    /// The string overload already combines the name with persistentDataPath, and Path.Combine
-    /// returns its second argument when that argument is rooted. The result is therefore the same
-    /// full path.
-    /// </summary>
     public static string GetSavePath(eFile type)
     {
-        string filename = GetSavePath(type.ToString());
-        return Path.Combine(Application.persistentDataPath, filename);
+        return GetSavePath(type.ToString());
     }
 
     public static string GetSavePath(string filename)

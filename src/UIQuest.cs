@@ -292,7 +292,7 @@ public class UIQuest : MonoBehaviour
                 {
                     complete = userProperty.MaxClearedStage >= 25;
                     itemList[questID].ProcessCount.text = string.Format("{0} / {1}", userProperty.MaxClearedStage, 25);
-                    itemList[questID].ProcessGauge.value = (float)userProperty.MaxClearedStage / (float)25;
+                    itemList[questID].ProcessGauge.value = (float)userProperty.MaxClearedStage / 25f;
                 }
                 else if(questID == 904)
                 {
@@ -301,7 +301,7 @@ public class UIQuest : MonoBehaviour
                     int lv = userProperty.ProductLevelDic[eProductFirmType.MaxZombieInven] + 5;
                     complete = lv >= 7;
                     itemList[questID].ProcessCount.text = string.Format("{0} / {1}", lv, 7);
-                    itemList[questID].ProcessGauge.value = (float)lv / (float)7;
+                    itemList[questID].ProcessGauge.value = (float)lv / 7f;
                 }
                 else if(questID == 905)
                 {
@@ -311,7 +311,7 @@ public class UIQuest : MonoBehaviour
                 {
                     complete = userProperty.MaxClearedStage >= 40;
                     itemList[questID].ProcessCount.text = string.Format("{0} / {1}", userProperty.MaxClearedStage, 40);
-                    itemList[questID].ProcessGauge.value = (float)userProperty.MaxClearedStage / (float)40;
+                    itemList[questID].ProcessGauge.value = (float)userProperty.MaxClearedStage / 40f;
                 }
                 else if(questID == 907)
                 {
@@ -321,7 +321,7 @@ public class UIQuest : MonoBehaviour
                 {
                     complete = userProperty.Gold.Value >= 20000;
                     itemList[questID].ProcessCount.text = string.Format("{0} / {1}", userProperty.Gold.Value, 20000);
-                    itemList[questID].ProcessGauge.value = (float)userProperty.Gold.Value / (float)20000;
+                    itemList[questID].ProcessGauge.value = (float)userProperty.Gold.Value / 20000f;
                 }
                 else if (questID == 909)
                 {
@@ -341,7 +341,7 @@ public class UIQuest : MonoBehaviour
                 {
                     complete = userProperty.MaxClearedStage >= 51;
                     itemList[questID].ProcessCount.text = string.Format("{0} / {1}", userProperty.MaxClearedStage, 51);
-                    itemList[questID].ProcessGauge.value = (float)userProperty.MaxClearedStage / (float)51;
+                    itemList[questID].ProcessGauge.value = (float)userProperty.MaxClearedStage / 51f;
                 }
 
                 if (complete)
@@ -391,7 +391,7 @@ public class UIQuest : MonoBehaviour
         }
 
         item.ProcessCount.text = string.Format("{0} / {1}", countZombie, count);
-        item.ProcessGauge.value = (float)countZombie / (float)count;
+        item.ProcessGauge.value = (float)countZombie / count;
 
         if (countZombie >= count)
         {
@@ -408,7 +408,7 @@ public class UIQuest : MonoBehaviour
         int questZombieLevel = user.ZombieLevelDic[id] ;
 
         item.ProcessCount.text = string.Format("{0} / {1}", questZombieLevel, lv);
-        item.ProcessGauge.value = ((float)questZombieLevel / (float)lv); 
+        item.ProcessGauge.value = (float)questZombieLevel / lv;
 
         if (questZombieLevel >= lv)
         {
