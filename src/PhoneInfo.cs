@@ -117,9 +117,9 @@ public static class PhoneInfo
 
         // Width divided by height, so a portrait 1080x1920 screen gives 0.5625. A landscape screen
         // gives a ratio above 1 and lands in the 3:4 branch.
-        float singleWidth = Screen.width;
-        float singleHeight = Screen.height;
-        ScreenRatio = singleWidth / singleHeight;
+        float width = Screen.width;
+        float height = Screen.height;
+        ScreenRatio = width / height;
 
         // Resets to the 16:9 defaults first so that a repeated call with a new camera or
         // resolution never keeps the previous type.
@@ -230,9 +230,9 @@ public static class PhoneInfo
         get
         {
             string modelName = string.Empty;
-            using (AndroidJavaClass buildVersionClass = new AndroidJavaClass("android.os.Build"))
+            using (AndroidJavaClass buildClass = new AndroidJavaClass("android.os.Build"))
             {
-                modelName = buildVersionClass.GetStatic<string>("MODEL");
+                modelName = buildClass.GetStatic<string>("MODEL");
             }
 
             return modelName;
