@@ -56,8 +56,6 @@ public class VelrovoDoorResponse : MonoBehaviour
             OnResponseError();
         }
 
-        www.Dispose();
-
         App.Blocker.SetActive(false);
         Destroy(gameObject);
     }
